@@ -1,5 +1,4 @@
 using System.Net.Security;
-using ParseInvoiceLogic;
 
 namespace com.bratanix
 {

@@ -263,6 +263,7 @@ namespace com.bratanix
             DbExists = false;
             try
             {
+                Directory.CreateDirectory(Path.GetDirectoryName(DbFile));
                 if (!File.Exists(DbFile))
                 {
                     SQLiteConnection.CreateFile(DbFile);
