@@ -1,7 +1,9 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading;
 using System.Windows.Forms;
 using com.bratanix.plugins;
 using Xunit;
@@ -79,6 +81,21 @@ namespace com.bratanix.tests
             Item(ib, 0, "55", "ΛΑΜΠΑ LED 9W", 4, 5, 20, 24, 4.80m, 0);
             Item(ib, 1, "56", "ΜΠΑΤΑΡΙΑ ΑΑ", 2, 1.50m, 3, 13, 0.39m, 0);
             Totals(ib, 2, 23, 0, 5.19m, 28.19m);
+        }
+
+        [Fact]
+        public void DateIsReadDayFirstOnAMonthFirstMachine()
+        {
+            CultureInfo current = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = CultureInfo.GetCultureInfo("en-US");
+            try
+            {
+                Assert.Equal(new DateTime(2021, 3, 25, 14, 30, 0), Parse(new IncaInvoice(), Lines("Inca", "windows-1253")).Header.InvoiceDate);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = current;
+            }
         }
 
         [Theory]

@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text;
+using com.bratanix.plugins;
 using Xunit;
 
 namespace com.bratanix.tests
@@ -82,6 +83,14 @@ namespace com.bratanix.tests
             string file = IncaCopy(NewFolder(), "db.txt", number);
             Run("-m", "Inca", "-db", file);
             Run("-m", "Inca", "-db", file);
+            // Another program holding the database locked is reported, and costs no stored invoice.
+            using (var locker = new SQLiteConnection("Data Source=" + Worker.DbFile))
+            {
+                locker.Open();
+                new SQLiteCommand("BEGIN EXCLUSIVE", locker).ExecuteNonQuery();
+                Assert.Contains("Could not open the database", Run("-m", "Inca", "-db", file).Output);
+                new SQLiteCommand("ROLLBACK", locker).ExecuteNonQuery();
+            }
 
             using (var con = new SQLiteConnection("Data Source=" + Worker.DbFile))
             {
@@ -96,6 +105,24 @@ namespace com.bratanix.tests
                 Assert.Equal(2, Count("SELECT COUNT(*) FROM details JOIN invoice i ON invid = i.id WHERE invnum = @n"));
                 Assert.Equal(1, Count("SELECT COUNT(*) FROM extradetails JOIN invoice i ON invid = i.id WHERE invnum = @n AND xml LIKE '%<itemCode>1002</itemCode>%'"));
             }
+        }
+
+        // In process, so that the lock comes after the database is opened: DoWorkCaller stores through FillDB.
+        [Fact]
+        public void DatabaseLockedAfterItIsOpenedFailsTheInsertWithoutAnError()
+        {
+            InvoiceBase ib = new IncaInvoice("windows-1253");
+            ib.Process(Enc1253.GetString(File.ReadAllBytes(Path.Combine(Dir, "samples", "Inca.txt"))).Split('\n'));
+            Worker.InitDB();
+            Worker.OpenDB();
+            using (var locker = new SQLiteConnection("Data Source=" + Worker.DbFile))
+            {
+                locker.Open();
+                new SQLiteCommand("BEGIN IMMEDIATE", locker).ExecuteNonQuery();
+                Assert.False(Worker.FillDB(ib, null));
+                new SQLiteCommand("ROLLBACK", locker).ExecuteNonQuery();
+            }
+            Worker.CloseDB();
         }
 
         [Fact]

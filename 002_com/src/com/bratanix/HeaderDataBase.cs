@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Text.RegularExpressions;
 
 namespace com.bratanix
@@ -69,9 +70,8 @@ namespace com.bratanix
                         if (m.Groups != null && m.Groups.Count > 1)
                         {
                             string value = m.Groups[1].Value;
-                            // DateTime.TryParse uses the current culture, so day and month order
-                            // depends on the machine.
-                            if (DateTime.TryParse(value, out DateTime dt))
+                            // Printouts put the day first, whatever the machine's culture.
+                            if (DateTime.TryParse(value, CultureInfo.GetCultureInfo("el-GR"), DateTimeStyles.None, out DateTime dt))
                             {
                                 dateResult = dt;
                                 break;

@@ -166,7 +166,8 @@ namespace com.bratanix
                 // again; UNIQUE(hash) would also reject it.
                 if (fp.db && !FindDB(ib.Hash))
                 {
-                    FillDB(ib, xmlinvoice);
+                    if (!FillDB(ib, xmlinvoice))
+                        System.Console.WriteLine(path + ": could not be stored in the database");
                 }
             }
             return ib;
@@ -255,18 +256,20 @@ namespace com.bratanix
 
         #region SQL
         /// <summary>
-        /// On any failure the database file is deleted and DbExists stays false, so a half-built
-        /// file is not reused on the next start.
+        /// On any failure a database file created here is deleted and DbExists stays false, so a
+        /// half-built file is not reused on the next start; an existing one is kept.
         /// </summary>
         public static void InitDB()
         {
             DbExists = false;
+            bool created = false;
             try
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(DbFile));
                 if (!File.Exists(DbFile))
                 {
                     SQLiteConnection.CreateFile(DbFile);
+                    created = true;
                 }
                 if (!CreateTables())
                     throw new Exception("Could not create tables");
@@ -276,7 +279,8 @@ namespace com.bratanix
             {
                 try
                 {
-                    File.Delete(DbFile);
+                    if (created)
+                        File.Delete(DbFile);
                 }
                 catch { }
             }
@@ -500,13 +504,15 @@ VALUES (@invid,
             // The commands use the shared connection, so OpenDB must have succeeded before this is
             // called.
             SQLiteCommand[] cmds = { new SQLiteCommand(queries[0], con), new SQLiteCommand(queries[1], con), new SQLiteCommand(queries[2], con), new SQLiteCommand(queries[3], con) };
-            var transaction = con.BeginTransaction();
-            foreach (var cm in cmds)
-            {
-                cm.Transaction = transaction;
-            }
+            SQLiteTransaction transaction = null;
             try
             {
+                // A database that another program holds locked fails here, like any insert.
+                transaction = con.BeginTransaction();
+                foreach (var cm in cmds)
+                {
+                    cm.Transaction = transaction;
+                }
                 long id=0;
                 // Order matters: the invoice row is inserted first so that last_insert_rowid gives
                 // the id that the details and extradetails rows reference.
@@ -686,7 +692,7 @@ VALUES (@invid,
             // Setup XML settings
             XmlWriterSettings settings = new XmlWriterSettings();
             settings.Indent = true;
-            settings.Encoding = Encoding.UTF8;
+            settings.Encoding = new UTF8Encoding(false);
 
             // Store XML
             string file = null;
