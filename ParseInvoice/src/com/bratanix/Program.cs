@@ -1,5 +1,3 @@
-using System.Net.Security;
-
 namespace com.bratanix
 {
     partial class Program

@@ -1,5 +1,5 @@
-using System;
 using System.Globalization;
+using System.Text.RegularExpressions;
 
 namespace com.bratanix
 {
@@ -54,7 +54,7 @@ namespace com.bratanix
         {
             string pattern = GetEPattern();
             string[] vals = new string[0];
-            foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(Text, pattern, System.Text.RegularExpressions.RegexOptions.Singleline))
+            foreach (Match m in Regex.Matches(Text, pattern, RegexOptions.Singleline))
             {
                 if (m.Groups != null && m.Groups.Count > 1)
                     vals = m.Groups[1].Value.Split(delim);
