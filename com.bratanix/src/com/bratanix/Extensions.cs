@@ -11,11 +11,11 @@ namespace com.bratanix
         public static decimal? DiscountSum(this List<PacketBase> list)
         {
             decimal? sum = null;
-            foreach (PacketBase packetbase in list)
+            foreach (PacketBase packet in list)
             {
-                if (packetbase.Data.discount.HasValue)
+                if (packet.Data.discount.HasValue)
                 {
-                    sum = (sum ?? 0) + packetbase.Data.discount.Value;
+                    sum = (sum ?? 0) + packet.Data.discount.Value;
                 }
             }
             return sum;

@@ -37,8 +37,7 @@ namespace com.bratanix
             IssuerAfm = afms.Issuer;
             Afm = afms.Invoicee;
 
-            string prefix = null;
-            prefix = GetDatePrefix();
+            string prefix = GetDatePrefix();
             InvoiceDate = FindDate(prefix, null);
             InvoiceNumber = FindInvNum();
             FindAddresses();
@@ -59,13 +58,13 @@ namespace com.bratanix
                 postfix = @"\s+" + postfix;
             // The backreference makes both separators the same character, so "05/03-2021" does not
             // match.
-            Regex r1 = new Regex(prefix + @"(\b\d{1,2}([\/\.-])\d{1,2}\2(?:19|20)?\d{2}\b)" + postfix, RegexOptions.IgnoreCase);
-            Regex r2 = new Regex(@"\b\d{1,2}:[0-5][0-9](:[0-5][0-9])?\b", RegexOptions.IgnoreCase);
+            Regex dateRegex = new Regex(prefix + @"(\b\d{1,2}([\/\.-])\d{1,2}\2(?:19|20)?\d{2}\b)" + postfix, RegexOptions.IgnoreCase);
+            Regex timeRegex = new Regex(@"\b\d{1,2}:[0-5][0-9](:[0-5][0-9])?\b", RegexOptions.IgnoreCase);
             for (int i = 0; i < lines.Count; i++)
             {
                 if (dateResult == null)
                 {
-                    for (Match m = r1.Match(lines[i]); m.Success; m = m.NextMatch())
+                    for (Match m = dateRegex.Match(lines[i]); m.Success; m = m.NextMatch())
                     {
                         if (m.Groups != null && m.Groups.Count > 1)
                         {
@@ -81,7 +80,7 @@ namespace com.bratanix
                 }
                 if (timeResult == null)
                 {
-                    for (Match m2 = r2.Match(lines[i]); m2.Success; m2 = m2.NextMatch())
+                    for (Match m2 = timeRegex.Match(lines[i]); m2.Success; m2 = m2.NextMatch())
                     {
                         if (DateTime.TryParse(m2.Value, out DateTime dt2))
                         {
@@ -116,8 +115,7 @@ namespace com.bratanix
                 int len = afm.Length;
                 if (len == 9 || len == 11)
                 {
-                    bool val = long.TryParse(afm.Length == 11 ? afm.Substring(2, 9) : afm, out long valll);
-                    if (val)
+                    if (long.TryParse(afm.Length == 11 ? afm.Substring(2, 9) : afm, out _))
                         result = true;
                 }
             }

@@ -26,16 +26,15 @@ namespace com.bratanix
 
         public InvoiceBase(string encoding = null)
         {
-            string tmp;
             // Without an explicit encoding, the default for this Method is used, and the resource
             // value when there is none or it is null.
             if (encoding == null)
             {
-                if (Worker.DefaultEncodings.TryGetValue(Method, out tmp) == false || tmp == null)
+                if (!Worker.DefaultEncodings.TryGetValue(Method, out string defaultEncoding) || defaultEncoding == null)
                 {
-                    tmp = Properties.Resources.ENC1253;
+                    defaultEncoding = Properties.Resources.ENC1253;
                 }
-                this.encoding = tmp;
+                this.encoding = defaultEncoding;
             }
             else
                 this.encoding = encoding;
@@ -58,22 +57,21 @@ namespace com.bratanix
         /// </summary>
         public void Process(string[] lines)
         {
-            bool hasError = false;
+            bool inPacket = false;
             // separate the information
             for (int i = 0; i < lines.Length; i++)
             {
                 LineDataBase d = GetLineData(lines[i]);
                 if (d.error)
                 {
-                    // Despite its name, hasError is true while the previous line started or
-                    // extended a packet.
-                    if (Packets.Count > 0 && hasError != false && !string.IsNullOrWhiteSpace(lines[i]))
+                    // inPacket is true while the previous line started or extended a packet.
+                    if (Packets.Count > 0 && inPacket && !string.IsNullOrWhiteSpace(lines[i]))
                         Packets.Last().AddLine(lines[i]);
                     else
                     {
                         // A blank line ends the continuation; after the first packet, such lines
                         // go nowhere.
-                        hasError = false;
+                        inPacket = false;
                         if (Packets.Count <= 0)
                             Header.AddLine(lines[i]);
                     }
@@ -82,10 +80,10 @@ namespace com.bratanix
                 {
                     d.fileLine = i;
 
-                    PacketBase pB = GetPacket(d);
-                    pB.AddLine(lines[i]);
-                    Packets.Add(pB);
-                    hasError = true;
+                    PacketBase packet = GetPacket(d);
+                    packet.AddLine(lines[i]);
+                    Packets.Add(packet);
+                    inPacket = true;
                 }
             }
             if (Packets.Count > 0)
@@ -102,8 +100,8 @@ namespace com.bratanix
             // there are no packets, the footer is never processed and passes no LineE.
             Header.Process(Footer);
             
-            foreach(PacketBase pB in Packets) {
-                pB.Process();
+            foreach(PacketBase packet in Packets) {
+                packet.Process();
             }
         }
 

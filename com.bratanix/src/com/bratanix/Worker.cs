@@ -49,18 +49,18 @@ namespace com.bratanix
                 using (FileStream fsSource = File.OpenRead(file))
                 {
                     // The length is cast to int, so this read path only covers files under 2 GB.
-                    int l = (int)fsSource.Length;
-                    contents = new byte[l];
+                    int length = (int)fsSource.Length;
+                    contents = new byte[length];
                     int index = 0;
-                    int n = l;
+                    int remaining = length;
                     // Read may return fewer bytes than asked, so the loop keeps reading until the
                     // whole length is filled.
                     do
                     {
-                        int bread = fsSource.Read(contents, index, n);
-                        index += bread;
-                        n -= bread;
-                    } while (index != l);
+                        int bytesRead = fsSource.Read(contents, index, remaining);
+                        index += bytesRead;
+                        remaining -= bytesRead;
+                    } while (index != length);
                     fsSource.Close();
                     // The hash is taken over the raw bytes, before decoding, so the same file
                     // yields the same hash whatever encoding is chosen; it is the duplicate key in
@@ -78,7 +78,7 @@ namespace com.bratanix
                 return null;
             }
 
-            // If a tablet is provided, show the lines there
+            // If a text box is provided, show the lines there
             if (fp.textboxbase is TextBoxBase tb)
             {
                 tb.Lines = lines;
@@ -141,20 +141,13 @@ namespace com.bratanix
         #endregion
 
         #region The whole shebang
-        // If a tablet is provided, show the lines there
+        // If a text box is provided, show the lines there
         // If the library functions were loaded correctly, force them to run
         //      Then create the XML and, if requested and not already stored, fill the SQL schema
         // This can be called from the console or from the GUI
         public static InvoiceBase DoWorkCaller(string path, FuncParams fp)
         {
-            try
-            {
-                var contents = File.ReadAllBytes(path);
-            }
-            catch
-            {
-            }
-            // DoWork does its own read and returns null on failure, so nothing further runs for an
+            // DoWork reads the file and returns null on failure, so nothing further runs for an
             // unreadable file.
             InvoiceBase ib = DoWork(path, fp);
             if (ib != null)
@@ -167,7 +160,7 @@ namespace com.bratanix
                 if (fp.db && !FindDB(ib.Hash))
                 {
                     if (!FillDB(ib, xmlinvoice))
-                        System.Console.WriteLine(path + ": could not be stored in the database");
+                        Console.WriteLine(path + ": could not be stored in the database");
                 }
             }
             return ib;
@@ -191,16 +184,16 @@ namespace com.bratanix
         /// A file path is handled directly; a directory is walked up to one level of subfolders,
         /// since entries at depth 2 and deeper are dropped by the depth check.
         /// </summary>
-        public static void Scan(Func<string,FuncParams,object> f, string path, FuncParams fn, int depth=0)
+        public static void Scan(Func<string,FuncParams,object> f, string path, FuncParams fp, int depth=0)
         {
             if (!Directory.Exists(path))
             {
                 if (!File.Exists(path))
                 {
-                    System.Console.WriteLine("Selected file or directory does not exist");
+                    Console.WriteLine("Selected file or directory does not exist");
                     return;
                 }
-                f.Invoke(path, fn);
+                f.Invoke(path, fp);
                 return;
             }
             if (depth > 1)
@@ -211,7 +204,7 @@ namespace com.bratanix
             {
                 foreach (var entry in entries)
                 {
-                    Scan(f, entry, fn, depth + 1);
+                    Scan(f, entry, fp, depth + 1);
                 }
             }
         }
@@ -354,7 +347,7 @@ namespace com.bratanix
         ON DELETE CASCADE ON UPDATE CASCADE)"
             };
             bool openedHere = false;
-            bool b = false;
+            bool created = false;
             // Opens a connection only when none is open, and closes it afterwards only in that
             // case, leaving a caller's connection open.
             if (!DbOpened)
@@ -375,7 +368,7 @@ namespace com.bratanix
                     cmd.ExecuteNonQuery();
                 }
                 transaction.Commit();
-                b = true;
+                created = true;
             }
             catch
             {
@@ -388,7 +381,7 @@ namespace com.bratanix
             if (openedHere)
                 CloseDB();
 
-            return b;
+            return created;
         }
 
         // Fill the tables
@@ -396,10 +389,10 @@ namespace com.bratanix
         {
             // Returns false, with nothing written, when the object is not an InvoiceBase or any
             // insert fails; a failure rolls back all four statements.
-            bool b = false;
+            bool stored = false;
             InvoiceBase ib = o as InvoiceBase;
             if (ib == null)
-                return b;
+                return stored;
             string[] queries = { @"INSERT INTO invoice (hash,
     issuerafm,
     afm, 
@@ -595,7 +588,7 @@ VALUES (@invid,
                     }
                 }
                 transaction.Commit();
-                b = true;
+                stored = true;
             }
             catch
             {
@@ -607,7 +600,7 @@ VALUES (@invid,
                 {
                 }
             }
-            return b;
+            return stored;
         }
 
         static string dbfile = null;
@@ -637,14 +630,14 @@ VALUES (@invid,
         {
             // Any row with this hash counts as found; a query error is treated as not found.
             string cmd = @"SELECT * FROM invoice WHERE hash = @hash";
-            SQLiteDataReader drd = null;
+            SQLiteDataReader reader = null;
             
             try
             {
                 SQLiteCommand c = new SQLiteCommand(cmd, con);
                 c.Parameters.AddWithValue("@hash", hash);
-                drd = c.ExecuteReader();
-                while (drd.Read())
+                reader = c.ExecuteReader();
+                while (reader.Read())
                 {
                     return true;
                 }
@@ -654,7 +647,7 @@ VALUES (@invid,
             }
             finally
             {
-                drd?.Close();
+                reader?.Close();
             }
             return false;
         }
